@@ -196,7 +196,7 @@ public class LevelController : MonoBehaviour
         if (timerStarted)
         {
             float t = endTime - Time.time;
-            // Rounding up means the display shows 1 until the time is fully gone, then 0.
+            // Rounding up means the display shows 1 until the time is fully gone, then TimesUp's text.
             int timeLeft = Mathf.CeilToInt(t);
             if (timeLeft <= 0)
             {
@@ -205,7 +205,7 @@ public class LevelController : MonoBehaviour
                 // that.
                 TimesUp();
             }
-            if (timeLeft != lastTimeLeft)
+            else if (timeLeft != lastTimeLeft)
             {
                 lastTimeLeft = timeLeft;
                 countdownText.text = timeLeft.ToString();
