@@ -67,10 +67,10 @@ public class CamOccluder : MonoBehaviour
             max.y = 1000;
 
             Bounds b = new Bounds();
-            b.extents = Vector3.Scale(b.extents, cameraBoundsScale);
-            // SetMinMax replaces both centre and extents, so this call alone decides the final
-            // box.
+            // SetMinMax replaces both centre and extents, so the scale is applied after it, about
+            // the box's centre.
             b.SetMinMax(min, max);
+            b.extents = Vector3.Scale(b.extents, cameraBoundsScale);
             // Renderers outside the footprint are disabled and re-enabled once they come back into
             // view; null entries are skipped.
             for (int i = 0; i < meshRenderers.Count; ++i)

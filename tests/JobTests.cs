@@ -303,6 +303,12 @@ public class JobTests
         wall.transform.position = new Vector3(-2, 0, 0);
         Run(0.6f);
         Assert.True(wall.enabled);
+        wall.transform.position = new Vector3(-2, 0, -12);
+        Run(0.6f);
+        Assert.False(wall.enabled);
+        Find<CamOccluder>("Main Camera").cameraBoundsScale = new Vector3(2, 1, 2);
+        Run(0.6f);
+        Assert.True(wall.enabled);
     }
 
     [Fact]
