@@ -38,8 +38,7 @@ public static class Program
         switch (words[0])
         {
             case "wait":
-                for (int i = (int)Math.Round(Number(words[1]) / FrameTime); i > 0; i--)
-                    EngineHost.Frame(FrameTime);
+                Wait(Number(words[1]));
                 break;
             case "mouse":
                 Input.SetMousePosition(new Vector3(Number(words[1]), Number(words[2])));
@@ -59,11 +58,12 @@ public static class Program
                     Console.WriteLine("no button named " + words[1]);
                     return;
                 }
-                Input.SetButton(words[1], words[0] != "release");
                 if (words[0] != "click")
+                {
+                    Input.SetButton(words[1], words[0] == "press");
                     return;
-                EngineHost.Frame(FrameTime);
-                Input.SetButton(words[1], false);
+                }
+                Click(words[1]);
                 break;
             case "key":
                 bool shift = words[1] == "shift";
@@ -72,11 +72,7 @@ public static class Program
                     Console.WriteLine("no key named " + words.Last());
                     return;
                 }
-                Input.SetKey(KeyCode.LeftShift, shift);
-                Input.SetKey(key, true);
-                EngineHost.Frame(FrameTime);
-                Input.SetKey(key, false);
-                Input.SetKey(KeyCode.LeftShift, false);
+                Tap(key, shift);
                 break;
             case "axis":
                 Input.SetAxis(words[1], Number(words[2]));
@@ -97,6 +93,30 @@ public static class Program
                 return;
         }
         PrintScreen();
+    }
+
+    public static void Wait(float seconds)
+    {
+        for (int i = (int)Math.Round(seconds / FrameTime); i > 0; i--)
+            EngineHost.Frame(FrameTime);
+    }
+
+    /// <summary>Press, one frame, release.</summary>
+    public static void Click(string button)
+    {
+        Input.SetButton(button, true);
+        EngineHost.Frame(FrameTime);
+        Input.SetButton(button, false);
+    }
+
+    /// <summary>Taps the key for one frame, with shift held for that frame or not.</summary>
+    public static void Tap(KeyCode key, bool shift)
+    {
+        Input.SetKey(KeyCode.LeftShift, shift);
+        Input.SetKey(key, true);
+        EngineHost.Frame(FrameTime);
+        Input.SetKey(key, false);
+        Input.SetKey(KeyCode.LeftShift, false);
     }
 
     static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);

@@ -3,6 +3,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Program;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -13,13 +14,7 @@ public class JobTests
 
     public JobTests() => Frame();
 
-    static void Frame() => EngineHost.Frame(Program.FrameTime);
-
-    static void Run(float seconds)
-    {
-        for (int i = (int)Math.Round(seconds / Program.FrameTime); i > 0; i--)
-            Frame();
-    }
+    static void Frame() => EngineHost.Frame(FrameTime);
 
     static void RunUntil(Func<bool> done)
     {
@@ -30,22 +25,6 @@ public class JobTests
 
     static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
     static void Point(Vector3 world) => Input.SetMousePosition(Camera.main.WorldToScreenPoint(world));
-
-    static void Click(string button)
-    {
-        Input.SetButton(button, true);
-        Frame();
-        Input.SetButton(button, false);
-    }
-
-    static void Tap(KeyCode key, bool shift = false)
-    {
-        Input.SetKey(KeyCode.LeftShift, shift);
-        Input.SetKey(key, true);
-        Frame();
-        Input.SetKey(key, false);
-        Input.SetKey(KeyCode.LeftShift, false);
-    }
 
     static Interactable StartTask(string name)
     {
@@ -74,14 +53,14 @@ public class JobTests
     [Fact]
     public void TabShiftTabFire2AndClickSelectBears()
     {
-        Tap(KeyCode.Tab);
+        Tap(KeyCode.Tab, false);
         Assert.Equal("Mama Bear", level.nameTitle.text);
         Tap(KeyCode.Tab, true);
         Tap(KeyCode.Tab, true);
         Assert.Equal("Baby Bear", level.nameTitle.text);
         Click("Fire2");
         Assert.Equal("Papa Bear", level.nameTitle.text);
-        Run(3);
+        Wait(3);
         Point(level.bears[1].transform.position);
         Click("Fire1");
         Assert.Equal("Mama Bear", level.nameTitle.text);
@@ -95,7 +74,7 @@ public class JobTests
         var ground = new Vector3(-2, 0, 0);
         Point(ground);
         Click("Fire1");
-        Run(3);
+        Wait(3);
         Assert.InRange(Vector3.Distance(papa.transform.position, ground), 1.4f, 1.6f);
 
         Interactable gift = Find<Interactable>("Gift 1");
@@ -110,7 +89,7 @@ public class JobTests
         Point(new Vector3(-4, 0, -2));
         Click("Fire1");
         Input.SetButton("Fire1", true);
-        Run(1);
+        Wait(1);
         Assert.Same(gift, papa.interactingWith);
     }
 
@@ -133,10 +112,10 @@ public class JobTests
     {
         Bear papa = level.bears[0];
         Interactable balloon = StartTask("Balloon 1");
-        Run(2.5f);
+        Wait(2.5f);
         Assert.Equal("[ inflating... ]", level.mouseText.text);
         Assert.Equal(Color.cyan, level.mouseText.color);
-        Run(4);
+        Wait(4);
         Assert.True(balloon.completed);
         Assert.Equal(0, balloon.gameObject.layer);
         Assert.Contains("inflate balloons (1/3)", level.toDoListText.text);
@@ -144,12 +123,12 @@ public class JobTests
         Click("Fire1");
         Assert.Null(papa.queuedInteractable);
 
-        Run(3);
+        Wait(3);
         Interactable second = StartTask("Balloon 2");
-        Run(2);
+        Wait(2);
         papa.WalkToPoint(new Vector3(0, 0, -4));
         Assert.False(second.interacting);
-        Run(1);
+        Wait(1);
         Assert.InRange(second.interactionDuration, 1.9f, 2.2f);
     }
 
@@ -163,7 +142,7 @@ public class JobTests
         Assert.InRange(balloon.capsule.radius, 0.15f, 0.151f);
         Assert.InRange(balloon.capsule.height, 0.45f, 0.453f);
         Assert.InRange(balloon.color.a, 0.873f, 0.875f);
-        Run(30);
+        Wait(30);
         Assert.False(balloon.rb.useGravity);
         Assert.Equal(0f, balloon.skinnedMeshRenderer.GetBlendShapeWeight(0));
         Assert.InRange(balloon.transform.position.y, 8.3f, 9.6f);
@@ -177,7 +156,7 @@ public class JobTests
         StartTask("Cake");
         Frame();
         Assert.True(cake.ps.emission.enabled);
-        Run(6);
+        Wait(6);
         Assert.False(cake.ps.emission.enabled);
         Assert.True(cake.candles.activeSelf);
     }
@@ -186,10 +165,10 @@ public class JobTests
     public void CandlesDoneShowFlames()
     {
         StartTask("Cake");
-        Run(6);
+        Wait(6);
         Candle candles = (Candle)StartTask("Candles");
         Assert.False(candles.ps.activeSelf);
-        Run(6);
+        Wait(6);
         Assert.True(candles.ps.activeSelf);
     }
 
@@ -197,7 +176,7 @@ public class JobTests
     public void ToDoListGreysFinishedAndEmptyLists()
     {
         StartTask("Cake");
-        Run(6);
+        Wait(6);
         Assert.StartsWith("<color=#33333388>decorate cake (1/1)</color>\nmove gifts to table (0/2)", level.toDoListText.text);
         level.gifts = new Interactable[0];
         level.UpdateToDoListText();
@@ -207,9 +186,9 @@ public class JobTests
     [Fact]
     public void TimesUpBringsGoldilocksAndEndsTheRound()
     {
-        Run(1.5f);
+        Wait(1.5f);
         Assert.Equal("59", level.countdownText.text);
-        Run(59);
+        Wait(59);
         Assert.Equal("Goldilocks is here!", level.countdownText.text);
         Assert.True(level.gameOver);
         Assert.True(level.goldilocks.gameObject.activeSelf);
@@ -217,11 +196,11 @@ public class JobTests
         Assert.False(level.mouseText.enabled);
         Assert.Same(level.goldilocks.transform, level.followCam.target);
         float before = Vector3.Distance(level.goldilocks.transform.position, level.cakeWP.position);
-        Run(1);
+        Wait(1);
         Assert.True(Vector3.Distance(level.goldilocks.transform.position, level.cakeWP.position) < before - 3f);
         foreach (Bear bear in level.bears)
             Assert.Equal("Surprise!\nHappy birthday!", bear.speechBubble.text);
-        Tap(KeyCode.Tab);
+        Tap(KeyCode.Tab, false);
         Assert.Equal(0, level.bearIndex);
     }
 
@@ -230,17 +209,17 @@ public class JobTests
     {
         Text instructions = Find<Text>("Instructions");
         StartTask("Gift 1");
-        Run(2);
+        Wait(2);
         Assert.Equal(1f, instructions.color.a);
-        Tap(KeyCode.Tab);
-        Run(2);
+        Tap(KeyCode.Tab, false);
+        Wait(2);
         Assert.Equal(0f, instructions.color.a);
 
         level = Level.Build();
         instructions = Find<Text>("Instructions");
         Frame();
-        Tap(KeyCode.Tab);
-        Run(2);
+        Tap(KeyCode.Tab, false);
+        Wait(2);
         Assert.Equal(1f, instructions.color.a);
     }
 
@@ -249,10 +228,10 @@ public class JobTests
     {
         Transform rig = level.followCam.transform;
         Bear papa = level.bears[0];
-        Run(1);
+        Wait(1);
         Assert.Equal(0f, Vector3.Distance(rig.position, papa.transform.position + level.followCam.zoomInOffset), 2);
         Find<Transform>("Gift 1").position = papa.transform.position + level.followCam.obstructionCheckOffset;
-        Run(3);
+        Wait(3);
         Assert.True(rig.position.y > papa.transform.position.y + level.followCam.zoomInOffset.y + 1f);
     }
 
@@ -261,14 +240,14 @@ public class JobTests
     {
         OrbitCamera orbit = Find<OrbitCamera>("Orbit Rig");
         Input.SetAxis("Horizontal", 1);
-        Run(1);
+        Wait(1);
         Assert.InRange(orbit.transform.rotation.eulerAngles.y, 60f, 130f);
         Input.SetAxis("Horizontal", 0);
         Input.SetAxis("Vertical", -1);
-        Run(3);
+        Wait(3);
         Assert.Equal(15f, orbit.transform.rotation.eulerAngles.x, 1);
         Input.SetAxis("Vertical", 1);
-        Run(5);
+        Wait(5);
         Assert.Equal(45f, orbit.transform.rotation.eulerAngles.x, 1);
         Vector3 toPivot = (orbit.pivot.position - orbit.camTran.position).normalized;
         Assert.True(Vector3.Distance(orbit.camTran.rotation * new Vector3(0, 0, 1), toPivot) < 0.01f);
@@ -286,7 +265,7 @@ public class JobTests
         Assert.Equal(3f, shake.shake);
         Frame();
         Assert.NotEqual(Vector3.zero, shake.transform.localPosition);
-        Run(2);
+        Wait(2);
         Assert.Equal(0f, shake.shake);
         Assert.Equal(Vector3.zero, shake.transform.localPosition);
     }
@@ -297,17 +276,17 @@ public class JobTests
         MeshRenderer wall = Find<MeshRenderer>("Wall Decorations"), hat = Find<MeshRenderer>("Party Hat 1");
         wall.transform.position = hat.transform.position = new Vector3(-2, 0, -30);
         CamOccluder.RemoveOccludee(hat);
-        Run(0.6f);
+        Wait(0.6f);
         Assert.False(wall.enabled);
         Assert.True(hat.enabled);
         wall.transform.position = new Vector3(-2, 0, 0);
-        Run(0.6f);
+        Wait(0.6f);
         Assert.True(wall.enabled);
         wall.transform.position = new Vector3(-2, 0, -12);
-        Run(0.6f);
+        Wait(0.6f);
         Assert.False(wall.enabled);
         Find<CamOccluder>("Main Camera").cameraBoundsScale = new Vector3(2, 1, 2);
-        Run(0.6f);
+        Wait(0.6f);
         Assert.True(wall.enabled);
     }
 
@@ -326,18 +305,18 @@ public class JobTests
     {
         Bear papa = level.bears[0];
         papa.FaceTarget(Find<Transform>("Gift 1"));
-        Run(1.2f);
+        Wait(1.2f);
         float yaw = papa.transform.rotation.eulerAngles.y;
         Assert.InRange(yaw, 45f, 56.3f);
-        Run(1);
+        Wait(1);
         Assert.Equal(yaw, papa.transform.rotation.eulerAngles.y);
 
         Interactable gift = StartTask("Gift 1");
-        Run(2);
+        Wait(2);
         float weight = papa.anim.GetIKPositionWeight(AvatarIKGoal.LeftHand);
         Assert.InRange(weight, 0.8f, 0.9f);
         Assert.Equal(gift.transform.position, papa.anim.GetIKPosition(AvatarIKGoal.RightHand));
-        Run(5);
+        Wait(5);
         Assert.True(papa.anim.GetIKPositionWeight(AvatarIKGoal.LeftHand) < weight);
     }
 
