@@ -316,6 +316,8 @@ public class LevelController : MonoBehaviour
             if (mouseText.text != u.interactionTitle)
             {
                 mouseText.text = u.interactionTitle;
+                // The hover replaced the text, so a queued action's label is written again.
+                lastActionText = null;
             }
             mouseText.color = Color.white;
             mouseText.enabled = true;

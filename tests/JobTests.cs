@@ -111,6 +111,11 @@ public class JobTests
     public void TaskShowsDotsCompletesAndCountsAndWalkingAwayKeepsProgress()
     {
         Bear papa = level.bears[0];
+        Point(Find<Interactable>("Gift 1").transform.position);
+        Click("Fire1");
+        Point(Find<Interactable>("Balloon 2").transform.position);
+        Frame();
+        Assert.Equal("[ moving ]", level.mouseText.text);
         Interactable balloon = StartTask("Balloon 1");
         Wait(2.5f);
         Assert.Equal("[ inflating... ]", level.mouseText.text);
