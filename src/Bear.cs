@@ -40,8 +40,8 @@ public class Bear : MonoBehaviour
         {
             // The stop distance grows with the range of both the queued and the active
             // interactable, so the bear halts at the edge of larger objects.
-            float DIST = (interactableDistance + (queuedInteractable != null ? queuedInteractable.interactionRange : 0) + (interactingWith != null ? interactingWith.interactionRange : 0));
-            nav.isStopped = Vector3.Distance(targetPosition, transform.position) < DIST;
+            float stopDistance = interactableDistance + (queuedInteractable != null ? queuedInteractable.interactionRange : 0) + (interactingWith != null ? interactingWith.interactionRange : 0);
+            nav.isStopped = Vector3.Distance(targetPosition, transform.position) < stopDistance;
             nav.SetDestination(targetPosition);
         }
         else
@@ -60,8 +60,7 @@ public class Bear : MonoBehaviour
 
 			hasTarget = true;
 
-			Vector3 pos0 = transform.position;
-            Vector3 dir = pos - pos0;
+            Vector3 dir = pos - transform.position;
             dir.y = 0;
             float mag = dir.magnitude;
             // Distance is measured on the horizontal plane only, so a height difference between
@@ -72,7 +71,6 @@ public class Bear : MonoBehaviour
                 queuedInteractable = null;
                 interactingWith.StartInteraction();
                 Debug.Log(name + " starting interaction with "+interactingWith.name);
-                pos.y = transform.position.y;
             }
         }
 
@@ -106,7 +104,7 @@ public class Bear : MonoBehaviour
 
     public void WalkToWaypoint(Transform wp)
     {
-        WalkToPoint(wp.transform.position);
+        WalkToPoint(wp.position);
     }
 
     /// <summary>
