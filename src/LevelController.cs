@@ -275,8 +275,7 @@ public class LevelController : MonoBehaviour
         if (Input.GetButtonDown("Fire1"))
         {
             lastMouseDownGround = false;
-            Transform t = hit.transform;
-            Bear bear = t.GetComponent<Bear>();
+            Bear bear = hit.transform.GetComponent<Bear>();
 
             if (bear != null)
             {
@@ -306,16 +305,15 @@ public class LevelController : MonoBehaviour
 
         mouseText.rectTransform.position = Input.mousePosition;
 
-        Transform t = hit.transform;
-        // Anything on the interactable layer needs an Interactable component, since u is used
+        // Anything on the interactable layer needs an Interactable component, since it is used
         // without a null check.
-        Interactable u = t.GetComponent<Interactable>();
+        Interactable interactable = hit.transform.GetComponent<Interactable>();
 
-        if (!u.interacting)
+        if (!interactable.interacting)
         {
-            if (mouseText.text != u.interactionTitle)
+            if (mouseText.text != interactable.interactionTitle)
             {
-                mouseText.text = u.interactionTitle;
+                mouseText.text = interactable.interactionTitle;
                 // The hover replaced the text, so a queued action's label is written again.
                 lastActionText = null;
             }
@@ -327,9 +325,9 @@ public class LevelController : MonoBehaviour
         {
             lastMouseDownGround = false;
 
-            if (!u.interacting)
+            if (!interactable.interacting)
             {
-                selectedBear.QueueInteraction(u);
+                selectedBear.QueueInteraction(interactable);
                 interacted = true;
             }
             UpdateActionTitle();
