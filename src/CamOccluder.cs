@@ -47,7 +47,7 @@ public class CamOccluder : MonoBehaviour
             };
 
             Vector3[] points = new Vector3[4];
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < points.Length; i++)
             {
                 // Each viewport corner ray is extended to where it meets the ground plane y = 0,
                 // giving the footprint of the view on the floor.
