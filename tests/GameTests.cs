@@ -7,12 +7,12 @@ using static Program;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job of the game, each on a fresh level driven through the engine stand-in.</summary>
-public class JobTests
+/// <summary>One test for each thing the game does, each on a fresh level driven through the stand-in.</summary>
+public class GameTests
 {
     LevelController level = Level.Build();
 
-    public JobTests() => Frame();
+    public GameTests() => Frame();
 
     static void Frame() => EngineHost.Frame(FrameTime);
 
